@@ -92,10 +92,6 @@ namespace InstallDriverLibUsb
                             return false;
                         }
                     }
-                    else
-                    {
-                        return false;
-                    }
 
                     processExe.StartInfo.Arguments = " -a \"" + strINF + "\"";
                 }
@@ -110,6 +106,11 @@ namespace InstallDriverLibUsb
 
                     if (b)
                     {
+                        processExe.StandardOutput.ReadToEnd();
+                        processExe.WaitForExit();
+
+                        b = processExe.ExitCode == 0;
+
                         strMsg += processExe.StartInfo.FileName + " (" + strINF + ")\r\n";
                     }
                 }
@@ -157,10 +158,6 @@ namespace InstallDriverLibUsb
                             return false;
                         }
                     }
-                    else
-                    {
-                        return false;
-                    }
 
                     processExe.StartInfo.Arguments = " -a \"" + strINF + "\"";
                 }
@@ -175,6 +172,11 @@ namespace InstallDriverLibUsb
 
                     if (b)
                     {
+                        processExe.StandardOutput.ReadToEnd();
+                        processExe.WaitForExit();
+
+                        b = processExe.ExitCode == 0;
+
                         strMsg += processExe.StartInfo.FileName + " (" + strINF + ")\r\n";
                     }
                 }
