@@ -41,11 +41,11 @@ namespace InstallDriverLibUsb
 
             if (b)
             {
-                string ss = AppDomain.CurrentDomain.BaseDirectory + @"VigorUsb\VigorUsb.inf";
+                string strINF = AppDomain.CurrentDomain.BaseDirectory + @"VigorUsb\VigorUsb.inf";
 
-                if (System.IO.File.Exists(ss))
+                if (System.IO.File.Exists(strINF))
                 {
-                    b = InstallUsb(ss);
+                    b = InstallUsb(strINF);
                 }
             }
 
